@@ -1,0 +1,7 @@
+namespace BRAVONO.MassMail.Providers
+{
+    public interface ILogger
+    {
+        void Log(string message);
+    }
+}
