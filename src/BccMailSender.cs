@@ -61,10 +61,10 @@ namespace BRAVONO.MassMail.MailSenders
                 _toAddresses.Add(to);
                 ++_givenAddresses;
 
-                // A batch is sent when it holds ten addresses or when the count given so far
+                // A batch is sent when it holds a multiple of ten addresses or when the count given so far
                 // equals TotalAddresses, so TotalAddresses must be set before the first Send for
                 // the last, smaller batch to go out.
-                if (_toAddresses.Count == _packageSize || _givenAddresses == TotalAddresses)
+                if (_toAddresses.Count % _packageSize == 0 || _givenAddresses == TotalAddresses)
                 {
                     try
                     {

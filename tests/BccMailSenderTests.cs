@@ -24,8 +24,7 @@ namespace BRAVONO.MassMail.Tests
             X509Certificate2 certificate = request.CreateSelfSigned(DateTimeOffset.Now.AddDays(-1), DateTimeOffset.Now.AddDays(1));
             ISmtpServerOptions options = new SmtpServerOptionsBuilder().Endpoint(builder => builder.Port(port).Certificate(certificate)).Build();
             SmtpServer.SmtpServer server = new SmtpServer.SmtpServer(options, new SmtpServer.ComponentModel.ServiceProvider());
-            CancellationTokenSource cancellation = new CancellationTokenSource();
-            server.StartAsync(cancellation.Token);
+            server.StartAsync(CancellationToken.None);
             ServicePointManager.ServerCertificateValidationCallback = (sender, cert, chain, errors) => true;
 
             string[] addresses = Enumerable.Range(1, 12).Select(i => "user" + i + "@example.com").ToArray();
@@ -35,7 +34,6 @@ namespace BRAVONO.MassMail.Tests
             Console.SetOut(output);
 
             Program.Main(new[] { "localhost", port.ToString(), "user", "password", "sender@example.com", "Subject", "Body", path });
-            cancellation.Cancel();
 
             string expected = string.Concat(addresses.Chunk(10).Select(package => "Package was sent to: " + Environment.NewLine
                 + string.Concat(package.Select(address => "    " + address + Environment.NewLine))));
@@ -53,10 +51,12 @@ namespace BRAVONO.MassMail.Tests
             MailProvider mailProvider = new MailProvider();
             mailProvider.Prepare("sender@example.com", "Subject", "Body");
             IMailSender sender = new BccMailSender(settings, new ConsoleLogger(), mailProvider);
-            sender.TotalAddresses = 1;
-            sender.Send("user@example.com");
+            for (int i = 0; i < 20; i++)
+            {
+                sender.Send("user@example.com");
+            }
 
-            Assert.Equal("Mail is not initialized!" + Environment.NewLine + "Failure sending mail." + Environment.NewLine, output.ToString());
+            Assert.Equal("Mail is not initialized!" + Environment.NewLine + "Failure sending mail." + Environment.NewLine + "Failure sending mail." + Environment.NewLine, output.ToString());
         }
 
         private static int FreePort()
