@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using BRAVONO.MassMail.MailSenders;
 using BRAVONO.MassMail.Model;
@@ -22,14 +21,6 @@ namespace BRAVONO.MassMail
             {
                 sender.Send(address);
             }
-        }
-    }
-
-    public class ConsoleLogger : ILogger
-    {
-        public void Log(string message)
-        {
-            Console.WriteLine(message);
         }
     }
 }
